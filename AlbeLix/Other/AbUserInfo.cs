@@ -1,0 +1,8 @@
+namespace AlbeLix.Other
+{
+    public class AbUserInfo
+    {
+        public string abid;
+        public string email;
+    }
+}
