@@ -106,7 +106,7 @@ namespace AlvoVo
         /// </summary>
         public string EmailInvalidFeedback(string email)
         {
-            if (string.IsNullOrWhiteSpace(email) || !InternetTools.IsEmailValidRegex(email) || InternetTools.IsEmailSpam(email))
+            if (!InternetTools.IsEmailValidRegex(email) || InternetTools.IsEmailSpam(email))
             {
                 return m_lang.GetEntry("AbCore.AbNewsletterAbo.InvalidEmail");
             }

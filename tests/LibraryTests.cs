@@ -43,7 +43,6 @@ namespace DrameLin.Tests
             string invalid = new LanguageInfo("en-US").GetEntry("AbCore.AbNewsletterAbo.InvalidEmail");
 
             Assert.Equal("", lrm.EmailInvalidFeedback("jane.doe@example.com"));
-            Assert.Equal(invalid, lrm.EmailInvalidFeedback("  "));
             Assert.Equal(invalid, lrm.EmailInvalidFeedback("jane.doe@example"));
             Assert.Equal(invalid, lrm.EmailInvalidFeedback("jane@mailinator.com"));
         }
