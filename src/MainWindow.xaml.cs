@@ -32,7 +32,7 @@ namespace DrameLin
         public bool RegistrationValid { get; set; }
 
         private static bool cancel;
-	    private bool m_emailTextLostForcusFirstTime;
+	    private bool m_emailTextLostFocusFirstTime;
         private bool textHasChanged;
 
         public MainWindow(LiteRegistrationManager lrm, LanguageInfo lang, SettingsKeeper settingsKeeper, string appName, string prefilledEmailAddress = null)
@@ -55,14 +55,14 @@ namespace DrameLin
             {
                 m_email.Text = prefilledEmailAddress;
             }
-            this.MouseMove += (param0, param1) => this.Cursor = ((UserControl) this.Resources["CursorSmallHand"]).Cursor;
+            this.MouseMove += (sender, e) => this.Cursor = ((UserControl) this.Resources["CursorSmallHand"]).Cursor;
 
-            this.MouseLeftButtonDown += (param0, param1) =>
+            this.MouseLeftButtonDown += (sender, e) =>
             {
                 this.Cursor = ((UserControl) this.Resources["CursorGrabHand"]).Cursor;
                 this.DragMove();
             };
-            this.MouseLeftButtonUp += (param0, param1) => this.Cursor = ((UserControl) this.Resources["CursorSmallHand"]).Cursor;
+            this.MouseLeftButtonUp += (sender, e) => this.Cursor = ((UserControl) this.Resources["CursorSmallHand"]).Cursor;
 
         }
 
@@ -99,7 +99,7 @@ namespace DrameLin
                 return;
             }
 
-            ThreadPool.QueueUserWorkItem((param0) =>
+            ThreadPool.QueueUserWorkItem(state =>
             {
                 if (m_lrm.IsRegisteredInNewsletter(email))
                 {
@@ -200,7 +200,7 @@ namespace DrameLin
                 m_unlockCode.Visibility = Visibility.Visible;
                 m_infoText.Visibility = Visibility.Hidden;
 
-                ThreadPool.QueueUserWorkItem((param0) =>
+                ThreadPool.QueueUserWorkItem(state =>
                 {
                     if (cancel) return;
                     string url = String.Concat("https://vendor.example/", "k/api.do?action=isActive", "&", "email=", Uri.EscapeDataString(CurrentUser.email));
@@ -313,7 +313,7 @@ namespace DrameLin
             UserInfoHelper.SetAndReturnUserInfoFromObrotiaFolderFile(m_lrm.UserInfo, false, null);
         }
 
-        public void CallCheckRegPhp(object firstCall)
+        public void CallCheckRegPhp(object state)
         {
             CallCheckRegPhp(false);
         }
@@ -408,7 +408,7 @@ namespace DrameLin
         private void m_email_TextChanged(object sender, TextChangedEventArgs e)
         {
             textHasChanged = true;
-            if (m_emailTextLostForcusFirstTime)
+            if (m_emailTextLostFocusFirstTime)
             {
                 CheckIsEmailOkayAndSetFeedback();
             }
@@ -418,16 +418,16 @@ namespace DrameLin
         private bool CheckIsEmailOkayAndSetFeedback(bool whileButtonPressed = false)
         {
             string invalidFeedback = m_lrm.EmailInvalidFeedback(m_email.Text);
-            bool word = String.IsNullOrWhiteSpace(invalidFeedback);
+            bool emailOkay = String.IsNullOrWhiteSpace(invalidFeedback);
             if (whileButtonPressed)
             {
                 textBlockFeedback.Text = invalidFeedback;
-                if (!word)
+                if (!emailOkay)
                 {
                     System.Windows.Input.Keyboard.Focus(m_email);
                 }
             }
-            return word;
+            return emailOkay;
         }
 
 
@@ -477,7 +477,7 @@ namespace DrameLin
 
         private void m_email_LostFocus(object sender, RoutedEventArgs e)
         {
-            m_emailTextLostForcusFirstTime = true;
+            m_emailTextLostFocusFirstTime = true;
         }
 
         private void m_unlockingText_MouseUp(object sender, EventArgs e)
