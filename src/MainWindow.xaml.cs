@@ -168,8 +168,7 @@ namespace DrameLin
 
         public bool IsRegistered()
         {
-            bool b = m_lrm.IsRegistered(true, null, true);
-            return b;
+            return m_lrm.IsRegistered(true, null, true);
         }
 
         private void m_registerButton_Click(object sender, RoutedEventArgs e)
@@ -271,7 +270,7 @@ namespace DrameLin
                                     }
                                 }
                                 SaveUpdatedUserInfoToFile();
-                                pollingTimer = new System.Threading.Timer(CallCheckRegPhp, null, 2000, 2000);
+                                pollingTimer = new Timer(CallCheckRegPhp, null, 2000, 2000);
                             }));
                         }
                     }
@@ -331,7 +330,7 @@ namespace DrameLin
                 {
                     if (pollingTimer != null)
                     {
-                        pollingTimer.Change(-1, -1);
+                        pollingTimer.Change(Timeout.Infinite, Timeout.Infinite);
                     }
                     cancel = false;
                 }));
@@ -354,7 +353,7 @@ namespace DrameLin
                 {
                     if (pollingTimer != null)
                     {
-                        pollingTimer.Change(-1, -1);
+                        pollingTimer.Change(Timeout.Infinite, Timeout.Infinite);
                     }
 
                     ShowRegisteredSuccessfully(true, true);
@@ -383,7 +382,7 @@ namespace DrameLin
         {
             Application.Current.Dispatcher.BeginInvoke((ThreadStart)(() =>
            {
-               closeMeTimer.Change(-1, -1);
+               closeMeTimer.Change(Timeout.Infinite, Timeout.Infinite);
                Close();
            }));
         }
@@ -424,7 +423,7 @@ namespace DrameLin
                 textBlockFeedback.Text = invalidFeedback;
                 if (!emailOkay)
                 {
-                    System.Windows.Input.Keyboard.Focus(m_email);
+                    Keyboard.Focus(m_email);
                 }
             }
             return emailOkay;
@@ -440,8 +439,7 @@ namespace DrameLin
 
         private void buttonCode_Click(object sender, RoutedEventArgs e)
         {
-            bool reg = m_lrm.Register(m_unlockCode.Text);
-            if (reg)
+            if (m_lrm.Register(m_unlockCode.Text))
             {
                 textBlockFeedback.Text = m_lang.GetEntry("AbCore.AlvoVoGUI.Label.UnlockingText");
                 ShowRegisteredSuccessfully(true, false);
@@ -465,7 +463,7 @@ namespace DrameLin
             cancel = true;
             if (pollingTimer != null)
             {
-                pollingTimer.Change(-1, -1);
+                pollingTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
             enableControls();
             buttonCancel.Visibility = Visibility.Hidden;
